@@ -14,6 +14,10 @@ namespace ZBroly
     {
     }
 
+	internal class Secondary : QuickEventProjectileState
+	{
+	}
+
 	/// <summary>
 	/// Wind-up state of the special; once the base beam state finishes, it hands control to
 	/// SpecialFire.

@@ -18,6 +18,7 @@ using static DBZUtils.DBZSurvivors;
 using static DBZUtils.DBZSurvivorDef;
 using static ZBroly.Assets;
 using static ZBroly.Sounds;
+using static ZBroly.Prefabs;
 
 namespace ZBroly
 {
@@ -51,11 +52,11 @@ namespace ZBroly
             PopulateAssets();
             CreatePrefabs();
             CreateSurvivor();
-            LanguageAPI.Add("ZBROLY_M1", "Gigantic Assault");
             CreatePowerupSurvivor("ZBrolySSJ", SURVIVORNAME2, SURVIVORNAMEKEY2, 1.5f);
             CreatePowerupSurvivor("ZBrolyLSJ", SURVIVORNAME3, SURVIVORNAMEKEY3, 2f);
             CreatePowerupSurvivor("ZBrolyLSJ3", SURVIVORNAME4, SURVIVORNAMEKEY4, 3f);
             RegisterStates();
+            LanguageAPI.Add("ZBROLY_M1", "Gigantic Assault");
             Hook.Hooks();
         }
 
@@ -403,7 +404,7 @@ namespace ZBroly
 
         /// <summary>
         /// The localized strings here are added after the survivors. A token added again here
-        /// replaces the earlier text.
+        /// replaces the earlier text, so Awake names the primary only after this call.
         /// </summary>
         private void RegisterStates()
         {

@@ -1,0 +1,26 @@
+// The start: does the loader's and the game's part only. It loads the mod as BepInEx does, then
+// lists every survivor that the mod registered, as the game's character select would read them.
+using System;
+using BepInEx;
+using DBZUtils;
+using R2API;
+using RoR2;
+using UnityEngine;
+using ZBroly;
+
+Paths.ConfigPath = args.Length > 0 ? args[0] : "BepInEx/config";
+new GameObject("BepInEx_Manager").AddComponent<MainPlugin>();
+
+foreach (SurvivorDef survivor in ContentAddition.survivorDefs)
+{
+    CharacterBody body = survivor.bodyPrefab.GetComponent<CharacterBody>();
+    Console.WriteLine($"{Language.GetString(body.baseNameToken)}: body {body.name}, {(survivor.hidden ? "hidden" : "visible")}, sort {survivor.desiredSortPosition}, " +
+        $"health {body.baseMaxHealth}, damage {body.baseDamage}, max ki {body.GetComponent<KiBehaviour>().maxKiValue}, " +
+        $"VFX {DBZSurvivorCatalog.dbzSurvivorDefs[body.baseNameToken].vfxColor}");
+    SkillLocator skills = body.GetComponent<SkillLocator>();
+    foreach (var (slot, skill) in new[] { ("primary", skills.primary), ("secondary", skills.secondary), ("utility", skills.utility), ("special", skills.special) })
+    {
+        var skillDef = skill.skillFamily.variants[0].skillDef;
+        Console.WriteLine($"  {slot}: {Language.GetString(skillDef.skillNameToken)} ({skillDef.activationState.stateType.Name} on {skillDef.activationStateMachineName})");
+    }
+}

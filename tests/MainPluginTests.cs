@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using BepInEx;
+using DBZUtils;
+using EntityStates;
+using R2API;
+using RoR2;
+using RoR2.Skills;
+using UnityEngine;
+using Xunit;
+using ZBroly;
+
+// One class, so that the tests, which share the game's static tables, run one at a time.
+public class MainPluginTests
+{
+    /// <summary>Starts the mod as the loader does, with a config folder of its own.</summary>
+    private static string StartPlugin(string configPath = null)
+    {
+        Paths.ConfigPath = configPath ?? Directory.CreateTempSubdirectory().FullName;
+        new GameObject("BepInEx_Manager").AddComponent<MainPlugin>();
+        return Paths.ConfigPath;
+    }
+
+    private static SurvivorDef Survivor(string name) => ContentAddition.survivorDefs.Last(s => s.cachedName == name);
+
+    private static SkillDef SkillDef(GenericSkill skill) => skill.skillFamily.variants[0].skillDef;
+
+    [Fact]
+    public void StartRegistersTheBaseSurvivor()
+    {
+        StartPlugin();
+
+        SurvivorDef survivor = Survivor("ZBroly");
+        CharacterBody body = survivor.bodyPrefab.GetComponent<CharacterBody>();
+        Assert.Equal("ZBrolyBody", body.name);
+        Assert.Equal(110f, body.baseMaxHealth);
+        Assert.Equal(12f, body.baseDamage);
+        Assert.False(survivor.hidden);
+        Assert.Equal(15f, survivor.desiredSortPosition);
+
+        DBZSurvivorDef dbz = DBZSurvivorCatalog.dbzSurvivorDefs["ZBROLY_NAME"];
+        Assert.Equal(DBZSurvivorDef.VFXColor.green, dbz.vfxColor);
+        Assert.Equal(Sounds.Play_DBZ_Broly_Kill, dbz.killVO);
+        Assert.Equal(Sounds.Play_DBZ_Broly_Death, dbz.deathVO);
+        Assert.Equal(new[] { "ZBrolyBody", "ZBroly (SSJ)Body", "ZBroly (LSSJ)Body", "ZBroly (LSSJ3)Body" }, dbz.powerupBodyList);
+
+        SkillLocator skills = body.GetComponent<SkillLocator>();
+        Assert.Equal(typeof(Special), SkillDef(skills.special).activationState.stateType);
+        Assert.Equal("Gigantic Assault", Language.GetString(SkillDef(skills.primary).skillNameToken));
+        Assert.Subset(ContentAddition.entityStates.ToHashSet(), new[] { typeof(Secondary), typeof(Special), typeof(SpecialFire), typeof(CharacterMain) }.ToHashSet());
+    }
+}
