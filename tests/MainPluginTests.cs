@@ -49,4 +49,34 @@ public class MainPluginTests
         Assert.Equal("Gigantic Assault", Language.GetString(SkillDef(skills.primary).skillNameToken));
         Assert.Subset(ContentAddition.entityStates.ToHashSet(), new[] { typeof(Secondary), typeof(Special), typeof(SpecialFire), typeof(CharacterMain) }.ToHashSet());
     }
+
+    [Fact]
+    public void FormsTakeTheirStatsAndVisibilityFromTheirConfigFiles()
+    {
+        string configPath = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(configPath, "ZBroly (SSJ)Body.cfg"), "[Powerup: Stat Multiplier]\nMultiplier = 4\n[Hidden Survivor]\nHidden = false\n");
+        File.WriteAllText(Path.Combine(configPath, "ZBroly (LSSJ)Body.cfg"), "[Powerup: Stat Multiplier]\nMultiplier = strong\n");
+        StartPlugin(configPath);
+
+        SurvivorDef ssj = Survivor("ZBroly (SSJ)");
+        CharacterBody ssjBody = ssj.bodyPrefab.GetComponent<CharacterBody>();
+        Assert.Equal(440f, ssjBody.baseMaxHealth);
+        Assert.False(ssj.hidden);
+        Assert.Equal(DBZSurvivorDef.VFXColor.gold, DBZSurvivorCatalog.dbzSurvivorDefs["ZBROLY2_NAME"].vfxColor);
+        SkillDef ssjSpecial = SkillDef(ssjBody.GetComponent<SkillLocator>().special);
+        Assert.Equal(typeof(GiganticRageState), ssjSpecial.activationState.stateType);
+        Assert.Equal("Idle1", ssjSpecial.activationStateMachineName);
+
+        // An unreadable multiplier leaves the default of 2.
+        SurvivorDef lssj = Survivor("ZBroly (LSSJ)");
+        CharacterBody lssjBody = lssj.bodyPrefab.GetComponent<CharacterBody>();
+        Assert.Equal(220f, lssjBody.baseMaxHealth);
+        Assert.Equal(24f, lssjBody.baseDamage);
+        Assert.Equal(2f, lssjBody.GetComponent<KiBehaviour>().maxKiValue);
+        Assert.True(lssj.hidden);
+
+        Assert.False(Survivor("ZBroly (LSSJ3)").bodyPrefab.GetComponent<KiBehaviour>().hasPowerup);
+        Assert.Null(DBZSurvivorCatalog.dbzSurvivorDefs["ZBROLY4_NAME"].powerupBodyList);
+        Assert.Contains("Multiplier = 4", File.ReadAllText(Path.Combine(configPath, "ZBroly (SSJ)Body.cfg")));
+    }
 }
