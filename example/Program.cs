@@ -1,8 +1,10 @@
-// The start: does the loader's and the game's part only. It loads the mod as BepInEx does, then
-// lists every survivor that the mod registered, as the game's character select would read them.
+// The start: does the loader's and the game's part only. It loads the mod as BepInEx does, lists
+// every survivor that the mod registered, as the game's character select would read them, then plays
+// the base survivor's special as the game would.
 using System;
 using BepInEx;
 using DBZUtils;
+using EntityStates;
 using R2API;
 using RoR2;
 using UnityEngine;
@@ -24,3 +26,19 @@ foreach (SurvivorDef survivor in ContentAddition.survivorDefs)
         Console.WriteLine($"  {slot}: {Language.GetString(skillDef.skillNameToken)} ({skillDef.activationState.stateType.Name} on {skillDef.activationStateMachineName})");
     }
 }
+
+GameObject zbroly = ContentAddition.survivorDefs[0].bodyPrefab;
+var special = zbroly.GetComponent<SkillLocator>().special.skillFamily.variants[0].skillDef;
+EntityStateMachine machine = zbroly.AddComponent<EntityStateMachine>();
+machine.customName = special.activationStateMachineName;
+machine.mainStateType = zbroly.GetComponent<EntityStateMachine>().mainStateType;
+machine.SetNextState((EntityState)Activator.CreateInstance(special.activationState.stateType));
+Console.WriteLine($"Special on {machine.customName}:");
+EntityState shown = null;
+do
+{
+    machine.FixedUpdate();
+    if (machine.state == shown) continue;
+    shown = machine.state;
+    Console.WriteLine($"  {shown.GetType().Name}" + (shown is AnimEventBeamFire fire ? $", beam {fire.beam.name}" : ""));
+} while (shown is AnimEventBeam || shown is AnimEventBeamFire);

@@ -148,16 +148,39 @@ namespace DBZUtils
     public class DoubleGiganticMeteor : EntityState { }
     public class BasePowerupSpawnState : EntityState { }
 
-    /// <summary>The wind-up of a beam.</summary>
+    /// <summary>The wind-up of a beam: once it is over, SetNextState hands on.</summary>
     public class AnimEventBeam : EntityState
     {
+        public float duration = 0.5f;
+
+        public override void FixedUpdate()
+        {
+            base.FixedUpdate();
+            if (fixedAge >= duration) SetNextState();
+        }
+
         protected virtual void SetNextState() => outer.SetNextStateToMain();
     }
 
-    /// <summary>The beam itself.</summary>
+    /// <summary>The beam itself: fires the beam that SetBeamVFX picks, then goes back to the main state.</summary>
     public class AnimEventBeamFire : EntityState
     {
+        public float duration = 1f;
+        public GameObject beam;
         protected GameObject beamVFX;
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            SetBeamVFX();
+            beam = UnityEngine.Object.Instantiate(beamVFX);
+        }
+
+        public override void FixedUpdate()
+        {
+            base.FixedUpdate();
+            if (fixedAge >= duration) outer.SetNextStateToMain();
+        }
 
         protected virtual void SetBeamVFX() { }
     }

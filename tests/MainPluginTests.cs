@@ -79,4 +79,24 @@ public class MainPluginTests
         Assert.Null(DBZSurvivorCatalog.dbzSurvivorDefs["ZBROLY4_NAME"].powerupBodyList);
         Assert.Contains("Multiplier = 4", File.ReadAllText(Path.Combine(configPath, "ZBroly (SSJ)Body.cfg")));
     }
+
+    [Fact]
+    public void SpecialWindsUpThenFiresTheGreenBeam()
+    {
+        StartPlugin();
+        GameObject body = Survivor("ZBroly").bodyPrefab;
+        SkillDef special = SkillDef(body.GetComponent<SkillLocator>().special);
+        EntityStateMachine machine = body.AddComponent<EntityStateMachine>();
+        machine.mainStateType = body.GetComponent<EntityStateMachine>().mainStateType;
+        machine.SetNextState((EntityState)System.Activator.CreateInstance(special.activationState.stateType));
+
+        machine.FixedUpdate();
+        Special windUp = Assert.IsType<Special>(machine.state);
+        Assert.Equal(InterruptPriority.Skill, windUp.GetMinimumInterruptPriority());
+        for (int tick = 0; tick < 100 && machine.state == windUp; tick++) machine.FixedUpdate();
+
+        SpecialFire fire = Assert.IsType<SpecialFire>(machine.state);
+        Assert.Equal(InterruptPriority.Skill, fire.GetMinimumInterruptPriority());
+        Assert.Equal(DBZUtils.Prefabs.beamFXGreen.name + "(Clone)", fire.beam.name);
+    }
 }
