@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             this.name = name;
             transform = AddComponent<Transform>();
