@@ -22,13 +22,13 @@ foreach (SurvivorDef survivor in ContentAddition.survivorDefs)
     SkillLocator skills = body.GetComponent<SkillLocator>();
     foreach (var (slot, skill) in new[] { ("primary", skills.primary), ("secondary", skills.secondary), ("utility", skills.utility), ("special", skills.special) })
     {
-        var skillDef = skill.skillFamily.variants[0].skillDef;
+        var skillDef = SkillDef(skill);
         Console.WriteLine($"  {slot}: {Language.GetString(skillDef.skillNameToken)} ({skillDef.activationState.stateType.Name} on {skillDef.activationStateMachineName})");
     }
 }
 
 GameObject zbroly = ContentAddition.survivorDefs[0].bodyPrefab;
-var special = zbroly.GetComponent<SkillLocator>().special.skillFamily.variants[0].skillDef;
+var special = SkillDef(zbroly.GetComponent<SkillLocator>().special);
 EntityStateMachine machine = zbroly.AddComponent<EntityStateMachine>();
 machine.customName = special.activationStateMachineName;
 machine.mainStateType = zbroly.GetComponent<EntityStateMachine>().mainStateType;
@@ -42,3 +42,5 @@ do
     shown = machine.state;
     Console.WriteLine($"  {shown.GetType().Name}" + (shown is AnimEventBeamFire fire ? $", beam {fire.beam.name}" : ""));
 } while (shown is AnimEventBeam || shown is AnimEventBeamFire);
+
+static RoR2.Skills.SkillDef SkillDef(GenericSkill skill) => skill.skillFamily.variants[0].skillDef;

@@ -14,11 +14,10 @@ using ZBroly;
 public class MainPluginTests
 {
     /// <summary>Starts the mod as the loader does, with a config folder of its own.</summary>
-    private static string StartPlugin(string configPath = null)
+    private static void StartPlugin(string configPath = null)
     {
         Paths.ConfigPath = configPath ?? Directory.CreateTempSubdirectory().FullName;
         new GameObject("BepInEx_Manager").AddComponent<MainPlugin>();
-        return Paths.ConfigPath;
     }
 
     private static SurvivorDef Survivor(string name) => ContentAddition.survivorDefs.Last(s => s.cachedName == name);
