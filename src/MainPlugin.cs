@@ -167,7 +167,7 @@ namespace ZBroly
                 bossItemCoefficient = config.Bind("Powerup: Boss Item", "Coefficient", 0.003f, string.Empty).Value,
                 redItemCoefficient = config.Bind("Powerup: Red Item", "Coefficient", 0.0035f, string.Empty).Value,
                 lunarItemMaxCoefficient = config.Bind("Powerup: Lunar Item Max Coefficient", "Coefficient", 0.004f, "Random chance between 0 and this value.").Value,
-                moddedTierItemCoefficient = config.Bind("Powerup: Ki Spent", "Coefficient", 0.0025f, string.Empty).Value,
+                moddedTierItemCoefficient = config.Bind("Powerup: Modded Tier Item", "Coefficient", 0.0025f, string.Empty).Value,
 
                 baseDamageDealtCoefficient = config.Bind("Powerup: Damage Dealt", "Coefficient", 0.0000005f, "FinalValue = xDamageDealt * baseDamageCoefficient * powerupCount. Item procs count towards powerup gains.").Value,
                 baseDamageTakenCoefficient = config.Bind("Powerup: Damage Taken", "Coefficient", 0.000005f, "FinalValue = xDamageTaken * baseDamageCoefficient * powerupCount").Value,
@@ -314,7 +314,7 @@ namespace ZBroly
                 bossItemCoefficient = config.Bind("Powerup: Boss Item", "Coefficient", 0.003f, string.Empty).Value,
                 redItemCoefficient = config.Bind("Powerup: Red Item", "Coefficient", 0.0035f, string.Empty).Value,
                 lunarItemMaxCoefficient = config.Bind("Powerup: Lunar Item Max Coefficient", "Coefficient", 0.004f, "Random chance between 0 and this value.").Value,
-                moddedTierItemCoefficient = config.Bind("Powerup: Ki Spent", "Coefficient", 0.0025f, string.Empty).Value,
+                moddedTierItemCoefficient = config.Bind("Powerup: Modded Tier Item", "Coefficient", 0.0025f, string.Empty).Value,
 
                 baseDamageDealtCoefficient = config.Bind("Powerup: Damage Dealt", "Coefficient", 0.0000005f, "FinalValue = xDamageDealt * baseDamageCoefficient * powerupCount. Item procs count towards powerup gains.").Value,
                 baseDamageTakenCoefficient = config.Bind("Powerup: Damage Taken", "Coefficient", 0.000005f, "FinalValue = xDamageTaken * baseDamageCoefficient * powerupCount").Value,
@@ -591,6 +591,7 @@ namespace ZBroly
                 skillDef = dbzSkillDef,
                 viewableNode = new ViewablesCatalog.Node(dbzSkillDef.skillNameToken, false, null)
             };
+            ContentAddition.AddSkillFamily(newFamily);
         }
 
         /// <summary>

@@ -46,6 +46,8 @@ public class MainPluginTests
         SkillLocator skills = body.GetComponent<SkillLocator>();
         Assert.Equal(typeof(Special), SkillDef(skills.special).activationState.stateType);
         Assert.Equal("Gigantic Assault", Language.GetString(SkillDef(skills.primary).skillNameToken));
+        // The energy field's extra skill, apart from the four slots, has its family registered too.
+        Assert.Contains(ContentAddition.skillFamilies, family => family.variants[0].skillDef == body.GetComponent<SkillSwitchBehaviour>().utilitySkillDefList[1]);
         Assert.Subset(ContentAddition.entityStates.ToHashSet(), new[] { typeof(Secondary), typeof(Special), typeof(SpecialFire), typeof(CharacterMain) }.ToHashSet());
     }
 
