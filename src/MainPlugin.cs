@@ -86,11 +86,8 @@ namespace ZBroly
         internal static void CreateSurvivor()
         {
             GameObject newSurvivor = MainAssetBundle.LoadAsset<GameObject>("ZBroly");
-            ChildLocator childLocator = newSurvivor.GetComponent<ChildLocator>();
 
-            SurvivorDef survivorDef;
-
-            CharacterBody characterBody = SetupNewDBZSurvivor(newSurvivor, SURVIVORNAME, out survivorDef);
+            CharacterBody characterBody = SetupNewDBZSurvivor(newSurvivor, SURVIVORNAME, out SurvivorDef survivorDef);
             // This name must equal the first entry of powerupBodyList.
             characterBody.name = "ZBrolyBody";
             characterBody.baseNameToken = "ZBROLY_NAME";
@@ -136,7 +133,7 @@ namespace ZBroly
 
             KiBehaviour kiBehaviour = characterBody.GetComponent<KiBehaviour>();
             kiBehaviour.hasPowerup = true;
-            characterBody.GetComponent<KiBehaviour>().passiveRegen = true;
+            kiBehaviour.passiveRegen = true;
             // Raises the first model child 2.4 units inside the model base.
             characterBody.GetComponent<ModelLocator>().modelBaseTransform.GetChild(0).localPosition = new Vector3(0f, 2.4f, 0f);
 
@@ -220,9 +217,7 @@ namespace ZBroly
         {
             GameObject newSurvivor = MainAssetBundle.LoadAsset<GameObject>(modelName);
 
-            SurvivorDef survivorDef;
-
-            CharacterBody characterBody = SetupNewDBZSurvivor(newSurvivor, survivorName, out survivorDef);
+            CharacterBody characterBody = SetupNewDBZSurvivor(newSurvivor, survivorName, out SurvivorDef survivorDef);
 
             ConfigFile config = CreateConfig(characterBody);
             // This value scales health, regen, damage, crit, armor, max ki and ki regen. Move
